@@ -43,8 +43,8 @@ public class LevelItem : MonoBehaviour {
 
             levelLock.gameObject.SetActive(false);
 
-            // Stars are only switched on for counts 1 to 3, never off, so a reused item can keep
-            // stars from earlier data.
+            // Each count switches the stars above it off, so a reused item keeps no stars from
+            // earlier data.
             if (levelData.StarNum == 0) {
                 star1.gameObject.SetActive(false);
                 star2.gameObject.SetActive(false);
@@ -52,10 +52,13 @@ public class LevelItem : MonoBehaviour {
             }
             if (levelData.StarNum == 1) {
                 star1.gameObject.SetActive(true);
+                star2.gameObject.SetActive(false);
+                star3.gameObject.SetActive(false);
             }
             if (levelData.StarNum == 2) {
                 star1.gameObject.SetActive(true);
                 star2.gameObject.SetActive(true);
+                star3.gameObject.SetActive(false);
             }
             if (levelData.StarNum == 3) {
                 star1.gameObject.SetActive(true);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DG.Tweening;
-using DoozyUI;
 using UnityEngine.UI;
 
 using Newtonsoft.Json;
@@ -514,12 +513,14 @@ public class Manager : SingletonMonobehaviour<Manager>
         //遍历，获取目标点的位置
         //初始化 targetX,targetY
 
+        targetX = int.MaxValue;
+        targetY = int.MaxValue;
         foreach (var item in LevelData.TargetValue)
         {
             targetChar = item.Value;
             // targetX and targetY keep the smallest x and y over all target cells, using the same
-            // index mapping as the layout; they start at int.MaxValue so the first cell always
-            // replaces them, and they are not reset here between levels.
+            // index mapping as the layout; they are reset to int.MaxValue above for each level, so
+            // the first cell always replaces them.
             var tempTargetX = item.Key % row; //列，从左往右
 
             var tempTargetY = col - 1 - item.Key / row;//从上到下，第几行
@@ -862,10 +863,10 @@ public class Manager : SingletonMonobehaviour<Manager>
     }
 
     /// <summary>
-    /// Only resets the saved gold string to "50"; the shown gold count is not updated here.
+    /// Resets the gold to 50, both the shown count and the saved string.
     /// </summary>
     public void ClearShaHeData()
     {
-        PlayerPrefs.SetString("Gold", "50");
+        gold.SetGoldNum(50);
     }
 }

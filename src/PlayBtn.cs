@@ -79,13 +79,14 @@ public class PlayBtn : MonoBehaviour
     }
 
     /// <summary>
-    /// The wait coroutine must be stopped, or it restarts the wobble after the button is hidden.
+    /// The wait coroutine must be stopped, and the running tweens killed without completing them, or
+    /// the wobble restarts after the button is hidden (a completed step's callback starts the next).
     /// </summary>
     public void Hide()
     {
         this.StopCoroutine("PlayBtnWait");
 
-        transform.DOKill(true);
+        transform.DOKill();
         transform.DOScale(Vector3.zero, 0.5f);
     }
 }
