@@ -153,6 +153,7 @@ namespace GamePlayer
             for (int i = 0; i < 7; i++)
             {
                 var day = qianDao.days[i] = Node("Day" + (i + 1), days);
+                day.gameObject.AddComponent<QianDaoItem>();
                 Label("Label", day, "第" + (i + 1) + "天");
                 Label("OK", day, "已签到", false);
                 Button("day " + (i + 1), day.gameObject, () => qianDao.OnQianDaoItemClick(day));

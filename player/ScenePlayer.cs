@@ -147,6 +147,7 @@ namespace GamePlayer
                     lastParent = t.parent;
                 }
                 foreach (Transform child in t) Texts(child);
+                if (Array.IndexOf(scene.qianDao.days, t) >= 0 && t.localScale.x > 1.001f) screen.Append("  <- 今天");
             }
             Texts(scene.canvas);
             screen.Append('\n');
