@@ -53,11 +53,11 @@ public sealed class Game : IDisposable
     /// <summary>The drag command for one step of the level's solution, e.g. "A,下" -> "drag A down".</summary>
     public static string DragFor(string step) => "drag " + step[0] + " " + new[] { "up", "down", "left", "right" }[Directions.IndexOf(step[2])];
 
-    /// <summary>Plays the level's own solution by drags, then waits for the win dialog.</summary>
+    /// <summary>Plays the level's own solution by drags, then waits for the win dialog and its stars.</summary>
     public string Solve()
     {
         Do(Manager.LevelData.stepList.Select(DragFor).ToArray());
-        return Do("wait 2");
+        return Do("wait 3");
     }
 
     public void Dispose()
