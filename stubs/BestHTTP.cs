@@ -11,7 +11,7 @@ using UnityEngine;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Post }
+    public enum HTTPMethods { Post }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
@@ -23,14 +23,12 @@ namespace BestHTTP
     public class HTTPRequest
     {
         internal readonly Uri uri;
-        internal readonly HTTPMethods method;
         internal readonly OnRequestFinishedDelegate callback;
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
         {
             this.uri = uri;
-            method = methodType;
             this.callback = callback;
         }
 
@@ -60,9 +58,7 @@ namespace BestHTTP
             try
             {
                 using var client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy(proxy), UseProxy = true }) { Timeout = TimeSpan.FromSeconds(10) };
-                using var reply = request.method == HTTPMethods.Post
-                    ? await client.PostAsync(request.uri, new FormUrlEncodedContent(request.fields))
-                    : await client.GetAsync(request.uri);
+                using var reply = await client.PostAsync(request.uri, new FormUrlEncodedContent(request.fields));
                 return new HTTPResponse { DataAsText = await reply.Content.ReadAsStringAsync() };
             }
             catch (Exception e)

@@ -15,7 +15,7 @@ namespace DG.Tweening
 
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Linear, InOutCubic, OutQuad, OutExpo, OutBack, OutBounce, OutElastic }
+    public enum Ease { InOutCubic, OutQuad, OutExpo, OutBack, OutBounce, OutElastic }
 
     public abstract class Tween
     {

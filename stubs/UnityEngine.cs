@@ -22,7 +22,7 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public virtual string name { get; set; }
+        public string name;
 
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj) => Engine.destroyQueue.Add(obj);
@@ -72,7 +72,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
@@ -379,12 +378,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end) { }
     }
 
-    public static class Time
-    {
-        public static float time => (float)Engine.now;
-        public static float deltaTime { get; internal set; }
-    }
-
     public static class Application
     {
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
@@ -537,7 +530,6 @@ namespace UnityEngine
         {
             frameCount++;
             now += deltaTime;
-            Time.deltaTime = deltaTime;
             BestHTTP.HTTPManager.OnUpdate();
             var behaviours = all.OfType<MonoBehaviour>().ToList();
             foreach (var b in behaviours.Where(b => !b.started && b.isActiveAndEnabled))
