@@ -4,6 +4,7 @@
 // from above with its frame, exit, blocks and hint hand, and the sounds played.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -55,7 +56,7 @@ namespace GamePlayer
             switch (words.Length > 0 ? words[0] : "")
             {
                 case "wait":
-                    return float.TryParse(arg, out var seconds) && seconds >= 0 ? Wait(seconds) : "wait needs seconds\n";
+                    return float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds) && seconds >= 0 ? Wait(seconds) : "wait needs seconds\n";
                 case "drag":
                     said = Drag(arg, ref frames);
                     break;
