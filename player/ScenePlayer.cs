@@ -112,10 +112,13 @@ namespace GamePlayer
 
         IEnumerable<Stage> Blocks() => scene.manager.StageParent.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<Stage>());
 
+        // Active and not at zero scale; what is on screen is that, all the way up.
+        static bool Shown(Transform t) => t.gameObject.activeSelf && t.localScale.x != 0 && t.localScale.y != 0;
+
         static bool Visible(Transform t)
         {
             for (; t != null; t = t.parent)
-                if (!t.gameObject.activeSelf || t.localScale.x == 0 || t.localScale.y == 0) return false;
+                if (!Shown(t)) return false;
             return true;
         }
 
@@ -134,7 +137,7 @@ namespace GamePlayer
             Transform lastParent = null;
             void Texts(Transform t)
             {
-                if (!t.gameObject.activeSelf || t.localScale.x == 0 || t.localScale.y == 0) return;
+                if (!Shown(t)) return;
                 if (t == scene.pageContent)
                 {
                     Page(screen);
