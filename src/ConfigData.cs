@@ -5,7 +5,7 @@ using UnityEngine;
 /// Coin settings from GetConfigData, read by Manager for starting gold and the costs of undo,
 /// replay and hints.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class ConfigData
 {
     /// <summary>

@@ -20,14 +20,18 @@ public class Gold : MonoBehaviour {
 
     public Sequence ZhuanShiQuence;
 
+    // Coins the running pulse chain has still to count: positive for an add, negative for a
+    // subtract.
+    protected int leftGoldNum;
+
     /// <summary>
     /// Starts at zero scale and grows after the given delay; DOKill(true) first completes any
     /// running tween so an earlier Hide cannot deactivate the object afterwards.
     /// </summary>
     public void Show(float time = 0) {
 
-        gameObject.SetActive(true);
         transform.DOKill(true);
+        gameObject.SetActive(true);
 
         transform.localScale = Vector3.zero;
 
@@ -97,14 +101,17 @@ public class Gold : MonoBehaviour {
         SetGoldNum(GetGoldNum() + 1);
         //增加显示动画
         if (ZhuanShiQuence != null) {
-            // Killing the previous pulse drops its onComplete, so a new call cuts short any
-            // remaining steps of an earlier one.
+            // Killing the previous pulse drops its onComplete, so the coins an earlier call had
+            // still to count are added at once.
             ZhuanShiQuence.Kill();
+            SetGoldNum(GetGoldNum() + leftGoldNum);
         }
+        leftGoldNum = num - 1;
         ZhuanShiQuence = DOTween.Sequence();
         ZhuanShiQuence.Insert(0, goldNum.transform.DOScale(Vector3.one*1.5f, 0.07f).SetEase(Ease.InOutCubic));
         ZhuanShiQuence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
             num = num - 1;
+            leftGoldNum = 0;
             AddGoldNum(num, false);
         };
 
@@ -143,11 +150,14 @@ public class Gold : MonoBehaviour {
 
         if (ZhuanShiQuence != null) {
             ZhuanShiQuence.Kill();
+            SetGoldNum(GetGoldNum() + leftGoldNum);
         }
+        leftGoldNum = 1 - num;
         ZhuanShiQuence = DOTween.Sequence();
         ZhuanShiQuence.Insert(0, goldNum.transform.DOScale(Vector3.one * 1.5f, 0.07f).SetEase(Ease.InOutCubic));
         ZhuanShiQuence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
             num = num - 1;
+            leftGoldNum = 0;
             SubGoldNum(num, false);
         };
 

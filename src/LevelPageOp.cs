@@ -24,6 +24,8 @@ public class LevelPageOp : MonoBehaviour {
     }
 
     public void Hide() {
+        // A pending Delay would scale the control back up.
+        CancelInvoke("Delay");
         transform.DOKill(true);
 
         transform.DOScale(Vector3.zero, 0.5f);

@@ -162,9 +162,11 @@ public class LevelSelect : MonoBehaviour {
                     pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[4] / 16;
                 }
             }
-            // With no levels, no pages are built and no page is shown.
+            // With no levels, no pages are built and no page is shown; the difficulty is forgotten so
+            // the next opening checks again.
             if (pageNum == 0) {
                 SingletonMonobehaviour<Manager>.Ins.tips.Show("提示", "没有对应关卡数据", "确定", "取消", null, null, false, 0);
+                CurrentDifficultyType = null;
                 return;
             }
             //初始化关卡进度
@@ -214,6 +216,8 @@ public class LevelSelect : MonoBehaviour {
     }
 
     public void Hide() {
+        // A pending Delay would show the selector again.
+        CancelInvoke("Delay");
         transform.DOKill(true);
 
         gameObject.SetActive(false);

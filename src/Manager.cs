@@ -233,7 +233,18 @@ public class Manager : SingletonMonobehaviour<Manager>
     //网络获取游戏数据
     public void ReadData(string str)
     {
-        var data = JsonConvert.DeserializeObject<Data>(str);
+        Data data = null;
+        // Text that is not level JSON, or none when the request failed, is invalid data too.
+        if (str != null)
+        {
+            try
+            {
+                data = JsonConvert.DeserializeObject<Data>(str);
+            }
+            catch (JsonException)
+            {
+            }
+        }
         // On invalid data the loading overlay is hidden and the old board stays, so nothing below
         // needs to guard against bad sizes or short steps.
         if (!IsLevelDataValid(data))
@@ -605,7 +616,7 @@ public class Manager : SingletonMonobehaviour<Manager>
 
     public void GetLevelDataCallback(HTTPRequest request, BestHTTP.HTTPResponse response)
     {
-        ReadData(response.DataAsText);
+        ReadData(response == null ? null : response.DataAsText);
     }
 
     /// <summary>

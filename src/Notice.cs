@@ -37,6 +37,11 @@ public class Notice : MonoBehaviour
 
     public void GetNoticeDataCallback(HTTPRequest request, HTTPResponse response)
     {
+        // A failed request has no response, and then no notice is shown.
+        if (response == null)
+        {
+            return;
+        }
         noticeData = JsonConvert.DeserializeObject<NoticeData>(response.DataAsText);
         // Shows at once, then repeats every ShowTimeInterval×60 seconds; e.g. 5 gives 300 seconds.
         InvokeRepeating("Show", 0, noticeData.ShowTimeInterval *60);

@@ -8,8 +8,8 @@ public class PropPanel : MonoBehaviour
     /// </summary>
     public void Show(float time = 0)
     {
-        gameObject.SetActive(true);
         transform.DOKill(true);
+        gameObject.SetActive(true);
         transform.localScale = Vector3.zero;
         Invoke("Delay", time);
     }

@@ -35,8 +35,14 @@ public class QianDao : MonoBehaviour
     public void GetNowDaySpan(HTTPRequest request, HTTPResponse response)
     {
         // The response body must be a plain integer day number, because it is compared with the
-        // saved day values.
-        NowDaySpan = Convert.ToInt64(response.DataAsText);
+        // saved day values. Without one the panel closes, and NowDaySpan stays 0 so the next
+        // opening asks again.
+        if (response == null || !long.TryParse(response.DataAsText, out NowDaySpan))
+        {
+            UIManager.Ins.loading.Hide();
+            Close();
+            return;
+        }
         Init();
         UIManager.Ins.loading.Hide();
     }

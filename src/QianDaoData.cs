@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Holds one day's sign-in entry: a slot index, whether it is done, and a day value.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class QianDaoData
 {
     public int index;

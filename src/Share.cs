@@ -22,6 +22,8 @@ public class Share : MonoBehaviour
 
     public void Hide()
     {
+        // A pending Delay would scale the panel back up.
+        CancelInvoke("Delay");
         transform.DOKill(true);
         transform.DOScale(Vector3.zero, 0.5f);
     }

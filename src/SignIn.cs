@@ -20,6 +20,8 @@ public class SignIn : MonoBehaviour
 
     public void Hide()
     {
+        // A pending Delay would scale the button back up.
+        CancelInvoke("Delay");
         transform.DOKill(true);
         transform.DOScale(Vector3.zero, 0.5f);
     }

@@ -81,6 +81,8 @@ public class UIManager : SingletonMonobehaviour<UIManager>
 
             PlayBtn.Show(0.7f);
             Wood.Show(0.7f);
+
+            Manager.Ins.gameScene = GameScene.Login;
         }
 
         if (Manager.Ins.gameScene == GameScene.LevelSelect)

@@ -35,6 +35,16 @@ public class WinStar : MonoBehaviour
         star2.localScale = Vector3.zero;
         star3.localScale = Vector3.zero;
         
+        // Sequences of stars this count leaves out are killed too, or they would scale them up.
+        if (starNum < 2 && quenceStar2 != null)
+        {
+            quenceStar2.Kill();
+        }
+        if (starNum < 3 && quenceStar3 != null)
+        {
+            quenceStar3.Kill();
+        }
+
         // Zero hides every star; for counts of 1 or 2 the unused stars keep their earlier active
         // state but stay at zero scale.
         if (starNum==0)

@@ -57,6 +57,19 @@ public class ExtraTests
     }
 
     [Fact]
+    public void SignIn_WithoutTheDayFromTheServer_ClosesAndAsksAgainWhenOpened()
+    {
+        using var game = new Game();
+        game.Server.Dispose();
+        var screen = game.Do("signin");
+        Assert.DoesNotContain("加载中", screen);
+        Assert.DoesNotContain("第1天", screen);
+        game.Server = new GameServer(0);
+        BestHTTP.HTTPManager.Proxy = new Uri("http://127.0.0.1:" + game.Server.Port);
+        Assert.Contains("第1天  <- 今天", game.Do("signin"));
+    }
+
+    [Fact]
     public void Feedback_IsSentToTheServer_AndThanked_ButNotWhenTheRequestFails()
     {
         using var game = new Game();

@@ -44,18 +44,25 @@ public class PlayTests
         Assert.Equal(1, poor.SavedGold);
     }
 
-    [Fact]
-    public void AnInvalidLevel_BuildsNoBoard_AndHidesTheLoadingOverlay()
+    [Theory]
+    [InlineData("invalid")]
+    [InlineData("not JSON")]
+    [InlineData("no server")]
+    public void ALevelThatCannotBeRead_BuildsNoBoard_AndHidesTheLoadingOverlay(string level)
     {
         var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "server-data.json")));
-        data["Levels"][0][0]["map"] = "BA";
+        if (level == "invalid") data["Levels"][0][0]["map"] = "BA";
+        if (level == "not JSON") data["Levels"][0][0] = "服务器错误";
         Game.DataFile = Path.GetTempFileName();
         File.WriteAllText(Game.DataFile, data.ToJsonString());
         try
         {
-            using var game = AtLevel1();
-            Assert.DoesNotContain("#", game.Screen);
-            Assert.DoesNotContain("加载中", game.Screen);
+            using var game = new Game();
+            game.OpenDifficulty(1);
+            if (level == "no server") game.Server.Dispose();
+            var screen = game.Do("level 1");
+            Assert.DoesNotContain("#", screen);
+            Assert.DoesNotContain("加载中", screen);
         }
         finally
         {
@@ -174,5 +181,30 @@ public class PlayTests
         screen = game.Do(game.Manager.LevelData.stepList.Skip(1).Select(Game.DragFor).Append("wait 3").ToArray());
         Assert.Contains("恭喜  过关！", screen);
         Assert.DoesNotContain("提示手势", screen);
+    }
+
+    [Fact]
+    public void GoldChanges_StartedBeforeTheLastEnds_AllCount()
+    {
+        using var game = new Game();
+        game.Manager.gold.AddGoldNum(3);
+        game.Player.Wait(0.1f);
+        game.Manager.gold.SubGoldNum(2);
+        game.Player.Wait(1);
+        Assert.Equal(7, game.SavedGold);
+    }
+
+    [Fact]
+    public void APanelShownAgainWhileItHides_StaysShown()
+    {
+        using var game = AtLevel1();
+        Engine.Call(game.Player.scene.buttons["back"].click);
+        game.Player.Wait(0.35f);
+        Assert.Contains("撤销  重玩  提示", game.Do("level 1"));
+        game.Do("back", "back");
+        game.Manager.gold.Hide();
+        game.Player.Wait(0.2f);
+        game.Manager.gold.Show();
+        Assert.Contains("金币  2", game.Player.Wait(1));
     }
 }
