@@ -64,8 +64,7 @@ public class ExtraTests
         var screen = game.Do("signin");
         Assert.DoesNotContain("加载中", screen);
         Assert.DoesNotContain("第1天", screen);
-        game.Server = new GameServer(0);
-        BestHTTP.HTTPManager.Proxy = new Uri("http://127.0.0.1:" + game.Server.Port);
+        game.StartServer();
         Assert.Contains("第1天  <- 今天", game.Do("signin"));
     }
 

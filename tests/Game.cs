@@ -24,9 +24,15 @@ public sealed class Game : IDisposable
     {
         PlayerPrefs.Load(prefs);
         foreach (var (key, value) in saved) PlayerPrefs.SetString(key, value);
+        StartServer();
+        Restart();
+    }
+
+    /// <summary>A new server stand-in on a free port, where the game's requests now go.</summary>
+    public void StartServer()
+    {
         Server = new GameServer(0, DataFile);
         HTTPManager.Proxy = new Uri("http://127.0.0.1:" + Server.Port);
-        Restart();
     }
 
     /// <summary>The server's data file; a test may point it at one of its own.</summary>
