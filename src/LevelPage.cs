@@ -41,42 +41,42 @@ public class LevelPage : MonoBehaviour {
 
         Dictionary<int, PassLevelData> dict = new Dictionary<int, PassLevelData>();
 
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "初级") {
+        if (Manager.Ins.CurrentDifficultyType == "初级") {
 
-            MaxLevelNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[0];
+            MaxLevelNum = Manager.Ins.LevelNum[0];
 
             data = PlayerPrefs.GetString("初级");
             dif = "初级";
 
         }
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "中级") {
+        if (Manager.Ins.CurrentDifficultyType == "中级") {
 
-            MaxLevelNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[1];
+            MaxLevelNum = Manager.Ins.LevelNum[1];
 
             data = PlayerPrefs.GetString("中级");
             dif = "中级";
 
         }
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "高级") {
+        if (Manager.Ins.CurrentDifficultyType == "高级") {
 
-            MaxLevelNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[2];
+            MaxLevelNum = Manager.Ins.LevelNum[2];
 
             data = PlayerPrefs.GetString("高级");
             dif = "高级";
 
         }
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "专家") {
+        if (Manager.Ins.CurrentDifficultyType == "专家") {
 
-            MaxLevelNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[3];
+            MaxLevelNum = Manager.Ins.LevelNum[3];
 
             data = PlayerPrefs.GetString("专家");
             dif = "专家";
 
         }
 
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "大师") {
+        if (Manager.Ins.CurrentDifficultyType == "大师") {
 
-            MaxLevelNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[4];
+            MaxLevelNum = Manager.Ins.LevelNum[4];
 
             data = PlayerPrefs.GetString("大师");
             dif = "大师";
@@ -88,7 +88,7 @@ public class LevelPage : MonoBehaviour {
         if (pageIndex * 16 > MaxLevelNum) {
             // Seeds level 1 as unlocked with no stars when this difficulty has no progress yet and
             // the previous one is finished.
-            if (string.IsNullOrEmpty(data) && SingletonMonobehaviour<UIManager>.Ins.LastDifficultIsOver()) {
+            if (string.IsNullOrEmpty(data) && UIManager.Ins.LastDifficultIsOver()) {
                 //拿到进度，添加到Pro里
                 dict.Add(1, new PassLevelData(dif, 1, 0));
                 PlayerPrefs.SetString(dif, JsonConvert.SerializeObject(dict));
@@ -110,7 +110,7 @@ public class LevelPage : MonoBehaviour {
             }
         }
         else {
-            if (string.IsNullOrEmpty(data) && SingletonMonobehaviour<UIManager>.Ins.LastDifficultIsOver()) {
+            if (string.IsNullOrEmpty(data) && UIManager.Ins.LastDifficultIsOver()) {
                 //拿到进度，添加到Pro里
                 dict.Add(1, new PassLevelData(dif, 1, 0));
                 PlayerPrefs.SetString(dif, JsonConvert.SerializeObject(dict));

@@ -101,11 +101,11 @@ public class LevelSelect : MonoBehaviour {
 
         // Pages are only rebuilt when the difficulty changes; otherwise the existing pages are
         // reused.
-        if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType != CurrentDifficultyType) {
+        if (Manager.Ins.CurrentDifficultyType != CurrentDifficultyType) {
 
-            SingletonMonobehaviour<Manager>.Ins.AllLevelItem.Clear();
+            Manager.Ins.AllLevelItem.Clear();
 
-            CurrentDifficultyType = SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType;
+            CurrentDifficultyType = Manager.Ins.CurrentDifficultyType;
 
             allPage.Clear();
             currentPageindex = 1;
@@ -117,55 +117,55 @@ public class LevelSelect : MonoBehaviour {
                 }
             }
 
-            if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "初级") {
+            if (Manager.Ins.CurrentDifficultyType == "初级") {
                 // Ceiling division: 40 levels gives 3 pages, 48 gives 3.
-                if (SingletonMonobehaviour<Manager>.Ins.LevelNum[0] % 16 != 0) {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[0] / 16 + 1;
+                if (Manager.Ins.LevelNum[0] % 16 != 0) {
+                    pageNum = Manager.Ins.LevelNum[0] / 16 + 1;
                 }
                 else {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[0] / 16;
+                    pageNum = Manager.Ins.LevelNum[0] / 16;
                 }
             }
 
-            if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "中级") {
-                if (SingletonMonobehaviour<Manager>.Ins.LevelNum[1] % 16 != 0) {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[1] / 16 + 1;
+            if (Manager.Ins.CurrentDifficultyType == "中级") {
+                if (Manager.Ins.LevelNum[1] % 16 != 0) {
+                    pageNum = Manager.Ins.LevelNum[1] / 16 + 1;
                 }
                 else {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[1] / 16;
+                    pageNum = Manager.Ins.LevelNum[1] / 16;
                 }
             }
 
-            if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "高级") {
-                if (SingletonMonobehaviour<Manager>.Ins.LevelNum[2] % 16 != 0) {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[2] / 16 + 1;
+            if (Manager.Ins.CurrentDifficultyType == "高级") {
+                if (Manager.Ins.LevelNum[2] % 16 != 0) {
+                    pageNum = Manager.Ins.LevelNum[2] / 16 + 1;
                 }
                 else {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[2] / 16;
+                    pageNum = Manager.Ins.LevelNum[2] / 16;
                 }
             }
 
-            if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "专家") {
-                if (SingletonMonobehaviour<Manager>.Ins.LevelNum[3] % 16 != 0) {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[3] / 16 + 1;
+            if (Manager.Ins.CurrentDifficultyType == "专家") {
+                if (Manager.Ins.LevelNum[3] % 16 != 0) {
+                    pageNum = Manager.Ins.LevelNum[3] / 16 + 1;
                 }
                 else {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[3] / 16;
+                    pageNum = Manager.Ins.LevelNum[3] / 16;
                 }
             }
 
-            if (SingletonMonobehaviour<Manager>.Ins.CurrentDifficultyType == "大师") {
-                if (SingletonMonobehaviour<Manager>.Ins.LevelNum[4] % 16 != 0) {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[4] / 16 + 1;
+            if (Manager.Ins.CurrentDifficultyType == "大师") {
+                if (Manager.Ins.LevelNum[4] % 16 != 0) {
+                    pageNum = Manager.Ins.LevelNum[4] / 16 + 1;
                 }
                 else {
-                    pageNum = SingletonMonobehaviour<Manager>.Ins.LevelNum[4] / 16;
+                    pageNum = Manager.Ins.LevelNum[4] / 16;
                 }
             }
             // With no levels, no pages are built and no page is shown; the difficulty is forgotten so
             // the next opening checks again.
             if (pageNum == 0) {
-                SingletonMonobehaviour<Manager>.Ins.tips.Show("提示", "没有对应关卡数据", "确定", "取消", null, null, false, 0);
+                Manager.Ins.tips.Show("提示", "没有对应关卡数据", "确定", "取消", null, null, false, 0);
                 CurrentDifficultyType = null;
                 return;
             }
@@ -199,7 +199,7 @@ public class LevelSelect : MonoBehaviour {
                 // Global level number is (page - 1) * 16 + child position; levels without stored
                 // progress are set locked.
                 for (int j = 1; j <= obj.transform.childCount; j++) {
-                    SingletonMonobehaviour<Manager>.Ins.AllLevelItem.Add((i - 1) * 16 + j, obj.transform.GetChild(j - 1).GetComponent<LevelItem>());
+                    Manager.Ins.AllLevelItem.Add((i - 1) * 16 + j, obj.transform.GetChild(j - 1).GetComponent<LevelItem>());
 
                     if (dict != null && dict.ContainsKey((i - 1) * 16 + j)) {
                         obj.transform.GetChild(j - 1).GetComponent<LevelItem>().SetPassData(dict[(i - 1) * 16 + j],true);

@@ -275,8 +275,8 @@ public class Manager : SingletonMonobehaviour<Manager>
         var col = LevelData.col;
 
 
-        SingletonMonobehaviour<Manager>.Ins.row = row;
-        SingletonMonobehaviour<Manager>.Ins.colum = col;
+        Ins.row = row;
+        Ins.colum = col;
 
 
         // Camera is centred over the board and raised with the row count; it uses colum, which was
