@@ -16,9 +16,9 @@ public class Gold : MonoBehaviour {
 
     public Transform ZhuanShi;
 
-    public Sequence tipsQuence;
+    public Sequence tipsSequence;
 
-    public Sequence ZhuanShiQuence;
+    public Sequence ZhuanShiSequence;
 
     // Coins the running pulse chain has still to count: positive for an add, negative for a
     // subtract.
@@ -78,18 +78,18 @@ public class Gold : MonoBehaviour {
 
             addGoldTips.color = new Color(0, 255, 0, 255);
 
-            if (tipsQuence != null) {
-                tipsQuence.Kill();
+            if (tipsSequence != null) {
+                tipsSequence.Kill();
             }
-            tipsQuence = DOTween.Sequence();
+            tipsSequence = DOTween.Sequence();
             addGoldTips.text = "+" + num.ToString();
             addGoldTips.transform.localPosition = Vector3.zero;
             Vector3 endPos = addGoldTips.transform.parent.position + Vector3.up * 50;
-            tipsQuence.Insert(0, addGoldTips.transform.DOScale(Vector3.one * 2, 0.5f));
-            tipsQuence.Insert(0.5f, addGoldTips.transform.DOScale(Vector3.one * 1, 0.5f));
-            tipsQuence.Insert(0, addGoldTips.transform.DOMove(endPos, 1.5f));
+            tipsSequence.Insert(0, addGoldTips.transform.DOScale(Vector3.one * 2, 0.5f));
+            tipsSequence.Insert(0.5f, addGoldTips.transform.DOScale(Vector3.one * 1, 0.5f));
+            tipsSequence.Insert(0, addGoldTips.transform.DOMove(endPos, 1.5f));
 
-            tipsQuence.Insert(0.5f, addGoldTips.DOFade(0, 1));
+            tipsSequence.Insert(0.5f, addGoldTips.DOFade(0, 1));
 
         }
 
@@ -100,16 +100,16 @@ public class Gold : MonoBehaviour {
 
         SetGoldNum(GetGoldNum() + 1);
         //增加显示动画
-        if (ZhuanShiQuence != null) {
+        if (ZhuanShiSequence != null) {
             // Killing the previous pulse drops its onComplete, so the coins an earlier call had
             // still to count are added at once.
-            ZhuanShiQuence.Kill();
+            ZhuanShiSequence.Kill();
             SetGoldNum(GetGoldNum() + leftGoldNum);
         }
         leftGoldNum = num - 1;
-        ZhuanShiQuence = DOTween.Sequence();
-        ZhuanShiQuence.Insert(0, goldNum.transform.DOScale(Vector3.one*1.5f, 0.07f).SetEase(Ease.InOutCubic));
-        ZhuanShiQuence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
+        ZhuanShiSequence = DOTween.Sequence();
+        ZhuanShiSequence.Insert(0, goldNum.transform.DOScale(Vector3.one*1.5f, 0.07f).SetEase(Ease.InOutCubic));
+        ZhuanShiSequence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
             num = num - 1;
             leftGoldNum = 0;
             AddGoldNum(num, false);
@@ -128,18 +128,18 @@ public class Gold : MonoBehaviour {
 
             subGoldTips.color = new Color(255,0,0,255);
 
-            if(tipsQuence != null) {
-                tipsQuence.Kill();
+            if(tipsSequence != null) {
+                tipsSequence.Kill();
             }
-            tipsQuence = DOTween.Sequence();
+            tipsSequence = DOTween.Sequence();
             subGoldTips.text = "-" + num.ToString();
             subGoldTips.transform.localPosition = Vector3.zero;
             Vector3 endPos = subGoldTips.transform.parent.position + Vector3.up *50;
-            tipsQuence.Insert(0, subGoldTips.transform.DOScale(Vector3.one * 2, 0.5f));
-            tipsQuence.Insert(0.5f, subGoldTips.transform.DOScale(Vector3.one * 1, 0.5f));
-            tipsQuence.Insert(0, subGoldTips.transform.DOMove(endPos, 1.5f));
+            tipsSequence.Insert(0, subGoldTips.transform.DOScale(Vector3.one * 2, 0.5f));
+            tipsSequence.Insert(0.5f, subGoldTips.transform.DOScale(Vector3.one * 1, 0.5f));
+            tipsSequence.Insert(0, subGoldTips.transform.DOMove(endPos, 1.5f));
 
-            tipsQuence.Insert(0.5f, subGoldTips.DOFade(0, 1));
+            tipsSequence.Insert(0.5f, subGoldTips.DOFade(0, 1));
 
         }
 
@@ -148,14 +148,14 @@ public class Gold : MonoBehaviour {
 
         SetGoldNum(GetGoldNum() - 1);
 
-        if (ZhuanShiQuence != null) {
-            ZhuanShiQuence.Kill();
+        if (ZhuanShiSequence != null) {
+            ZhuanShiSequence.Kill();
             SetGoldNum(GetGoldNum() + leftGoldNum);
         }
         leftGoldNum = 1 - num;
-        ZhuanShiQuence = DOTween.Sequence();
-        ZhuanShiQuence.Insert(0, goldNum.transform.DOScale(Vector3.one * 1.5f, 0.07f).SetEase(Ease.InOutCubic));
-        ZhuanShiQuence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
+        ZhuanShiSequence = DOTween.Sequence();
+        ZhuanShiSequence.Insert(0, goldNum.transform.DOScale(Vector3.one * 1.5f, 0.07f).SetEase(Ease.InOutCubic));
+        ZhuanShiSequence.Insert(0.07f, goldNum.transform.DOScale(Vector3.one * 1, 0.07f).SetEase(Ease.InOutCubic)).onComplete = delegate () {
             num = num - 1;
             leftGoldNum = 0;
             SubGoldNum(num, false);

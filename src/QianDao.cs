@@ -9,8 +9,8 @@ using DG.Tweening;
 public class QianDao : MonoBehaviour
 {
     public Transform[] days;
-    protected Sequence quence;
-    protected Sequence goldQuence;
+    protected Sequence sequence;
+    protected Sequence goldSequence;
     protected Transform QianDaoItem;
     public Text info;
     public Transform gold;
@@ -123,16 +123,16 @@ public class QianDao : MonoBehaviour
     {
         if (QianDaoItem != null)
         {
-            if (quence != null)
+            if (sequence != null)
             {
                 // Stop the previous pulse so only one slot animates.
-                quence.Kill(false);
+                sequence.Kill(false);
             }
-            quence = DOTween.Sequence();
-            quence.Insert(0.0f, QianDaoItem.DOScale(Vector3.one * 1.1f, 0.7f));
-            quence.Insert(0.7f, QianDaoItem.DOScale(Vector3.one, 0.7f));
+            sequence = DOTween.Sequence();
+            sequence.Insert(0.0f, QianDaoItem.DOScale(Vector3.one * 1.1f, 0.7f));
+            sequence.Insert(0.7f, QianDaoItem.DOScale(Vector3.one, 0.7f));
             // One 1.4 second grow-and-shrink cycle, repeated 1000 times.
-            quence.SetLoops(1000);
+            sequence.SetLoops(1000);
         }
     }
 
@@ -170,8 +170,8 @@ public class QianDao : MonoBehaviour
                 Manager.Ins.gold.AddGoldNum(Manager.Ins.configData.QianDao, true);
                 AddGoldAnim(Manager.Ins.configData.QianDao, QianDaoItem.position);
             }
-            // quence exists here because QianDaoItem was set only through SetQianDaoAnim.
-            quence.Kill(false);
+            // sequence exists here because QianDaoItem was set only through SetQianDaoAnim.
+            sequence.Kill(false);
             QianDaoItem.localScale = Vector3.one;
             // Null marks today as done; the tips below rely on it.
             QianDaoItem = null;
@@ -192,18 +192,18 @@ public class QianDao : MonoBehaviour
     public void AddGoldAnim(int goldNum, Vector3 oriPos)
     {
         // Cancel the earlier popup so quick awards don't overlap.
-        if (goldQuence != null)
+        if (goldSequence != null)
         {
-            goldQuence.Kill(false);
+            goldSequence.Kill(false);
         }
-        goldQuence = DOTween.Sequence();
+        goldSequence = DOTween.Sequence();
         gold.GetComponent<Text>().text = "砖石+" + goldNum.ToString();
         gold.position = oriPos;
         gold.localScale = Vector3.zero;
         gold.gameObject.SetActive(true);
-        goldQuence.Insert(0.0f, gold.DOMove(oriPos + Vector3.up * 50.0f, 1.5f));
-        goldQuence.Insert(0.0f, gold.DOScale(Vector3.one * 2.0f, 0.2f));
-        goldQuence.Insert(0.2f, gold.DOScale(Vector3.one, 0.2f)).onComplete = () =>
+        goldSequence.Insert(0.0f, gold.DOMove(oriPos + Vector3.up * 50.0f, 1.5f));
+        goldSequence.Insert(0.0f, gold.DOScale(Vector3.one * 2.0f, 0.2f));
+        goldSequence.Insert(0.2f, gold.DOScale(Vector3.one, 0.2f)).onComplete = () =>
         {
             gold.gameObject.SetActive(false);
         };

@@ -6,7 +6,7 @@ public class StageModel : MonoBehaviour{
 
     protected Vector3 OriPos;
 
-    protected Sequence quence;
+    protected Sequence sequence;
     // Start is called before the first frame update
     void Start()
     {
@@ -16,9 +16,9 @@ public class StageModel : MonoBehaviour{
         transform.localPosition -= Vector3.up*2;
         transform.localScale = Vector3.zero;
 
-        quence = DOTween.Sequence(    );
+        sequence = DOTween.Sequence();
         // Both tweens inserted at time zero run together for half a second.
-        quence.Insert(0, transform.DOLocalMove(OriPos,.5f));
-        quence.Insert(0, transform.DOScale(Vector3.one, .5f));
+        sequence.Insert(0, transform.DOLocalMove(OriPos,.5f));
+        sequence.Insert(0, transform.DOScale(Vector3.one, .5f));
     }
 }

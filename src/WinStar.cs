@@ -15,9 +15,9 @@ public class WinStar : MonoBehaviour
     protected Vector3 OriPos_Star2;
     protected Vector3 OriPos_Star3;
 
-    protected Sequence quenceStar1;
-    protected Sequence quenceStar2;
-    protected Sequence quenceStar3;
+    protected Sequence sequenceStar1;
+    protected Sequence sequenceStar2;
+    protected Sequence sequenceStar3;
 
     private void Start()
     {
@@ -36,13 +36,13 @@ public class WinStar : MonoBehaviour
         star3.localScale = Vector3.zero;
         
         // Sequences of stars this count leaves out are killed too, or they would scale them up.
-        if (starNum < 2 && quenceStar2 != null)
+        if (starNum < 2 && sequenceStar2 != null)
         {
-            quenceStar2.Kill();
+            sequenceStar2.Kill();
         }
-        if (starNum < 3 && quenceStar3 != null)
+        if (starNum < 3 && sequenceStar3 != null)
         {
-            quenceStar3.Kill();
+            sequenceStar3.Kill();
         }
 
         // Zero hides every star; for counts of 1 or 2 the unused stars keep their earlier active
@@ -60,18 +60,18 @@ public class WinStar : MonoBehaviour
 
             // Kills any earlier sequence so a re-shown dialog does not run two tweens on the same
             // star.
-            if (quenceStar1 != null)
+            if (sequenceStar1 != null)
             {
-                quenceStar1.Kill();
+                sequenceStar1.Kill();
             }
 
-            quenceStar1 = DOTween.Sequence();
+            sequenceStar1 = DOTween.Sequence();
 
             star1.gameObject.SetActive(true);
 
             star1.localScale = Vector3.zero;
 
-            quenceStar1.Insert(0.5f, star1.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
+            sequenceStar1.Insert(0.5f, star1.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
 
 
         }
@@ -79,18 +79,18 @@ public class WinStar : MonoBehaviour
         if(starNum >= 2)
         {
 
-            if (quenceStar2 != null)
+            if (sequenceStar2 != null)
             {
-                quenceStar2.Kill();
+                sequenceStar2.Kill();
             }
 
-            quenceStar2 = DOTween.Sequence();
+            sequenceStar2 = DOTween.Sequence();
 
             star2.gameObject.SetActive(true);
 
             star2.localScale = Vector3.zero;
 
-            quenceStar2.Insert(0.7f, star2.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
+            sequenceStar2.Insert(0.7f, star2.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
 
 
         }
@@ -99,19 +99,19 @@ public class WinStar : MonoBehaviour
         if(starNum>=3)
         {
 
-            if (quenceStar3 != null)
+            if (sequenceStar3 != null)
             {
-                quenceStar3.Kill();
+                sequenceStar3.Kill();
             }
 
-            quenceStar3 = DOTween.Sequence();
+            sequenceStar3 = DOTween.Sequence();
 
 
             star3.gameObject.SetActive(true);
 
             star3.localScale = Vector3.zero;
 
-            quenceStar3.Insert(0.9f, star3.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
+            sequenceStar3.Insert(0.9f, star3.DOScale(Vector3.one * 1, 0.5f).SetEase(Ease.OutElastic));
 
         }
 
