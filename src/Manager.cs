@@ -288,14 +288,8 @@ public class Manager : SingletonMonobehaviour<Manager>
 
         //把数据全都转换成数字
         char[,] mapArray = new char[row, col];
-        // MaxValueChar is tracked but not read later in this method.
-        char MaxValueChar = '0';
         for (int i = 0; i < map.Length; i++)
         {
-            if (map[i] > MaxValueChar)
-            {
-                MaxValueChar = map[i];
-            }
             // The layout string is read in runs of row characters; each run becomes one y, and y
             // is flipped so the first run lands at y = col - 1. E.g. row 4, col 5: index 6 goes to
             // [2, 3].
@@ -400,7 +394,6 @@ public class Manager : SingletonMonobehaviour<Manager>
                 if (iniX + 1 <= row - 1 && mapArray[iniX + 1, iniY] == item) //
                 {
                     GameObject stage = GameObject.Instantiate(stage_2x1.gameObject);
-                    stage.GetComponent<Stage>();
                     stage.gameObject.SetActive(true);
                     stage.transform.parent = StageParent;
                     //设置起始位置
@@ -422,7 +415,6 @@ public class Manager : SingletonMonobehaviour<Manager>
                 if (iniY + 1 <= col - 1 && mapArray[iniX, iniY + 1] == item)
                 {
                     GameObject stage = GameObject.Instantiate(stage_1x2.gameObject);
-                    stage.GetComponent<Stage>();
                     stage.gameObject.SetActive(true);
                     stage.transform.parent = StageParent;
                     //设置起始位置
@@ -447,7 +439,6 @@ public class Manager : SingletonMonobehaviour<Manager>
                 if (iniX + 2 <= row - 1 && mapArray[iniX + 2, iniY] == item) //父物体X*1
                 {
                     GameObject stage = GameObject.Instantiate(stage_3x1.gameObject);
-                    stage.GetComponent<Stage>();
                     stage.gameObject.SetActive(true);
                     stage.transform.parent = StageParent;
                     //设置起始位置
@@ -469,7 +460,6 @@ public class Manager : SingletonMonobehaviour<Manager>
                 if (iniY + 2 <= col - 1 && mapArray[iniX, iniY + 2] == item)
                 {
                     GameObject stage = GameObject.Instantiate(stage_1x3.gameObject);
-                    stage.GetComponent<Stage>();
                     stage.gameObject.SetActive(true);
                     stage.transform.parent = StageParent;
                     //设置起始位置
@@ -497,7 +487,6 @@ public class Manager : SingletonMonobehaviour<Manager>
             {
                 // This 2x2 branch does not add the block to StageList.
                 GameObject stage = GameObject.Instantiate(stage_2x2.gameObject);
-                stage.GetComponent<Stage>();
                 stage.gameObject.SetActive(true);
                 stage.transform.parent = StageParent;
                 //设置起始位置
@@ -594,8 +583,6 @@ public class Manager : SingletonMonobehaviour<Manager>
         playerOpList = new List<PlayerOp>(); //清空操作记录
 
         ClearScene();
-        var path = string.Concat(Application.streamingAssetsPath, "/text.json");
-
         GetLevelData();
         Move.isOn = true; //可以走的
     }

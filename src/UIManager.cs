@@ -246,9 +246,6 @@ public class UIManager : SingletonMonobehaviour<UIManager>
     {
 
         //判断当前关卡是否已经存储，已经存储则对应修改
-        int timeStepIndex = Manager.Ins.LevelData.stepList.Count;
-        int currentStepIndex = stepIndex.GetStep();
-
         levelData.StarNum = GetStarNum();
 
         string tempJsonString = PlayerPrefs.GetString(levelData.DifficultyType);

@@ -378,11 +378,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end) { }
     }
 
-    public static class Application
-    {
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-    }
-
     public static class Random
     {
         internal static System.Random source = new System.Random(1);
