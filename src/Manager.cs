@@ -58,7 +58,7 @@ public class Manager : SingletonMonobehaviour<Manager>
     protected List<Transform> StageList;
     protected Transform currentSelectStage;
 
-    protected Vector3 stageMoveOrginPos;
+    protected Vector3 stageMoveOriginPos;
 
     protected float stageMoveJudgeLength = 50;
 
@@ -146,17 +146,17 @@ public class Manager : SingletonMonobehaviour<Manager>
                     {
                         // The first character of a step is the block's char; only that block may
                         // be grabbed while hinting, so other presses leave nothing selected.
-                        var HintCharVale = LevelData.stepList[hintStepIndex].Substring(0, 1);
-                        if (stage.GetComponent<Stage>().charValue.ToString() == HintCharVale)
+                        var HintCharValue = LevelData.stepList[hintStepIndex].Substring(0, 1);
+                        if (stage.GetComponent<Stage>().charValue.ToString() == HintCharValue)
                         {
                             currentSelectStage = stage;
-                            stageMoveOrginPos = Input.mousePosition;
+                            stageMoveOriginPos = Input.mousePosition;
                         }
                     }
                     else
                     {
                         currentSelectStage = stage;
-                        stageMoveOrginPos = Input.mousePosition;
+                        stageMoveOriginPos = Input.mousePosition;
                     }
 
                 }
@@ -167,13 +167,13 @@ public class Manager : SingletonMonobehaviour<Manager>
 
 
                 var endMousePos = Input.mousePosition; // 移动后的鼠标距离屏幕左下角的坐标
-                var dis = Vector3.Distance(stageMoveOrginPos, endMousePos); // 移动前后鼠标的距离
+                var dis = Vector3.Distance(stageMoveOriginPos, endMousePos); // 移动前后鼠标的距离
 
                 // A drag counts only after the pointer has moved at least stageMoveJudgeLength
                 // (50) screen pixels from the press point; smaller jitters move nothing.
                 if (dis >= stageMoveJudgeLength)
                 {
-                    var moveMouseVector = Input.mousePosition - stageMoveOrginPos;
+                    var moveMouseVector = Input.mousePosition - stageMoveOriginPos;
 
 
 
@@ -226,7 +226,7 @@ public class Manager : SingletonMonobehaviour<Manager>
         if (Input.GetMouseButtonUp(0) && Move.isOn)
         {
             currentSelectStage = null;
-            stageMoveOrginPos = Vector3.zero;
+            stageMoveOriginPos = Vector3.zero;
         }
     }
 
@@ -634,9 +634,9 @@ public class Manager : SingletonMonobehaviour<Manager>
     /// <summary>
     /// Records one move so UnDoOneStep can reverse it; the newest op is last.
     /// </summary>
-    public void AddPlayerOp(Transform stage, MoveDirection directon, Vector3 OriPos, Vector3 TargetPos)
+    public void AddPlayerOp(Transform stage, MoveDirection direction, Vector3 OriPos, Vector3 TargetPos)
     {
-        playerOpList.Add(new PlayerOp(stage, directon, OriPos, TargetPos));
+        playerOpList.Add(new PlayerOp(stage, direction, OriPos, TargetPos));
     }
 
     public void UnDoOneStep()

@@ -270,18 +270,18 @@ public class UIManager : SingletonMonobehaviour<UIManager>
     /// </summary>
     public int GetStarNum()
     {
-        int timeStepIndex = Manager.Ins.LevelData.stepList.Count;
+        int solutionStepNum = Manager.Ins.LevelData.stepList.Count;
         int currentStepIndex = stepIndex.GetStep();
         int tmpStarNum = 0;
-        if (currentStepIndex <= timeStepIndex * 2)
+        if (currentStepIndex <= solutionStepNum * 2)
         {
             tmpStarNum = 3;
         }
-        if (currentStepIndex > timeStepIndex * 2 && currentStepIndex <= timeStepIndex * 4)
+        if (currentStepIndex > solutionStepNum * 2 && currentStepIndex <= solutionStepNum * 4)
         {
             tmpStarNum = 2;
         }
-        if (currentStepIndex > timeStepIndex * 4)
+        if (currentStepIndex > solutionStepNum * 4)
         {
             tmpStarNum = 1;
         }
