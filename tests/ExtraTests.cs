@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13 to 19: sign-in, feedback, music, notice, share, reset gold and the tips dialog.</summary>
+/// <summary>Sign-in, feedback, music, notice, share, reset gold and the tips dialog.</summary>
 public class ExtraTests
 {
     static readonly long Today = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;

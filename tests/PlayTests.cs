@@ -6,7 +6,7 @@ using GamePlayer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6 to 11: starting a level, dragging, winning, undo, replay and hint.</summary>
+/// <summary>Starting a level, dragging, winning, undo, replay and hint.</summary>
 public class PlayTests
 {
     const string Start1 = "#####\n#BA.#\n#C..#\n#CD.#\n# ###";

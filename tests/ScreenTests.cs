@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 2 to 5 and 12: the start, the play button, level select, its pages, back.</summary>
+/// <summary>The start, the play button, level select, its pages, back.</summary>
 public class ScreenTests
 {
     const string Done初级 = "{\"1\":{\"DifficultyType\":\"初级\",\"LevelIndex\":1,\"StarNum\":3},\"2\":{\"DifficultyType\":\"初级\",\"LevelIndex\":2,\"StarNum\":1},\"3\":{\"DifficultyType\":\"初级\",\"LevelIndex\":3,\"StarNum\":0}}";
