@@ -500,9 +500,6 @@ namespace UnityEngine
         internal static double now;
         public static int frameCount { get; private set; }
 
-        /// <summary>Exceptions thrown by the game's code; Unity logs them and goes on.</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
-
         /// <summary>A clean engine: no objects, timers, coroutines, tweens, requests or input left.</summary>
         public static void Reset()
         {
@@ -510,7 +507,6 @@ namespace UnityEngine
             timers.Clear();
             routines.Clear();
             destroyQueue.Clear();
-            Errors.Clear();
             AudioSource.Played.Clear();
             DG.Tweening.TweenManager.active.Clear();
             BestHTTP.HTTPManager.Reset();
@@ -618,7 +614,6 @@ namespace UnityEngine
             catch (Exception e)
             {
                 if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-                Errors.Add(e);
                 Console.Error.WriteLine(e);
             }
         }
